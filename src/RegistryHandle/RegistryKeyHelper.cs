@@ -37,7 +37,14 @@ namespace RegistryHandle
                 RegistryKey hkml = Registry.LocalMachine;  //节点：LOCAL_MACHINE
                 RegistryKey software1 = hkml.OpenSubKey(path, true); //打开子键,第二个参数为true时可写
 
-                software1.SetValue(name, value, getValueKind(KindStr));
+                RegistryValueKind kind = getValueKind(KindStr);
+                object data = value;
+                if (kind == RegistryValueKind.Binary)
+                    data = Array.ConvertAll(value.Split(' '), b => Convert.ToByte(b, 16));  //二进制：逗号（已换成空格）分隔的十六进制字节
+                else if (kind == RegistryValueKind.MultiString)
+                    data = value.Split(' ');  //多字符串：逗号（已换成空格）分隔的各项
+
+                software1.SetValue(name, data, kind);
                 software1.Close();
             }
             catch (Exception ex)

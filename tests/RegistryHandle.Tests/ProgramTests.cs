@@ -50,6 +50,8 @@ namespace RegistryHandle.Tests
             Run("valuecreate", path, "Path", "%TEMP%", "expandstring");
             Run("valuecreate", path, "D", "7", "dword");
             Run("valuecreate", path, "Q", "8", "qword");
+            Run("valuecreate", path, "B", "01,ab,ff", "binary");
+            Run("valuecreate", path, "M", "a,b,c", "multistring");
             Run("valuecreate", path, "N", "5");
             Run("valuecreate", path, "N", "5", "dword");  //同名同值已存在，不再写入
 
@@ -59,6 +61,8 @@ namespace RegistryHandle.Tests
             Assert.Equal(RegistryValueKind.ExpandString, key.GetValueKind("Path"));
             Assert.Equal(7, key.GetValue("D"));
             Assert.Equal(8L, key.GetValue("Q"));
+            Assert.Equal(new byte[] { 0x01, 0xab, 0xff }, key.GetValue("B"));
+            Assert.Equal(new[] { "a", "b", "c" }, key.GetValue("M"));
             Assert.Equal("5", key.GetValue("N"));
         }
 
