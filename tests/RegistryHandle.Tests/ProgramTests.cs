@@ -101,7 +101,7 @@ namespace RegistryHandle.Tests
                     }
                 };
                 timer.Start();
-                Run("subkeydelete", Root + @"\Missing");
+                Run("subkeydelete", @"SOFTWARE\RegistryHandle,Tests\Missing");
                 timer.Stop();
             });
             thread.SetApartmentState(ApartmentState.STA);
