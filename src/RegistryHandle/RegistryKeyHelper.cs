@@ -35,7 +35,7 @@ namespace RegistryHandle
                     return;
 
                 RegistryKey hkml = Registry.LocalMachine;  //节点：LOCAL_MACHINE
-                RegistryKey software1 = hkml.OpenSubKey(path, true); //打开子键,第二个参数为true时可写
+                RegistryKey software1 = hkml.CreateSubKey(path); //以可写方式打开子键,子键不存在时先创建
 
                 RegistryValueKind kind = getValueKind(KindStr);
                 object data = value;
@@ -101,6 +101,8 @@ namespace RegistryHandle
             {
                 RegistryKey hkml = Registry.LocalMachine;  //节点：LOCAL_MACHINE
                 RegistryKey software1 = hkml.OpenSubKey(path);//以只读方式打开子键
+                if (software1 == null) //子键不存在，值也不存在
+                    return false;
 
                 string[] valueNames;//一共有多少个
                 valueNames = software1.GetValueNames();

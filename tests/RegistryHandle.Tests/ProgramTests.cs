@@ -54,6 +54,7 @@ namespace RegistryHandle.Tests
             Run("valuecreate", path, "M", "a,b,c", "multistring");
             Run("valuecreate", path, "N", "5");
             Run("valuecreate", path, "N", "5", "dword");  //同名同值已存在，不再写入
+            Run("valuecreate", path + @"\New", "V", "1");  //子键不存在时先创建
 
             RegistryKey key = Open(Root);
             Assert.Equal("hello world", key.GetValue("My Name"));
@@ -64,6 +65,7 @@ namespace RegistryHandle.Tests
             Assert.Equal(new byte[] { 0x01, 0xab, 0xff }, key.GetValue("B"));
             Assert.Equal(new[] { "a", "b", "c" }, key.GetValue("M"));
             Assert.Equal("5", key.GetValue("N"));
+            Assert.Equal("1", Open(Root + @"\New").GetValue("V"));
         }
 
         [Fact]
