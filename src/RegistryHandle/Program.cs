@@ -25,7 +25,7 @@ namespace RegistryHandle
                 System.Security.Principal.WindowsPrincipal principal = new System.Security.Principal.WindowsPrincipal(identity);
                 if (principal.IsInRole(System.Security.Principal.WindowsBuiltInRole.Administrator))
                 {
-                    Execeute(args); //拥有administrator权限则直接运行
+                    Execute(args); //拥有administrator权限则直接运行
                 }
                 else
                 {
@@ -56,7 +56,7 @@ namespace RegistryHandle
             }
         }
 
-        static void Execeute(string[] args)
+        static void Execute(string[] args)
         {
             string optType = args[0].ToLower();  //操作类型：参数转为小写
             string path = args[1].Replace(",", " ");  //空格不能直接传递，所以用，替代，在重新传递给path
