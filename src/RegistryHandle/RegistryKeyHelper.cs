@@ -15,7 +15,7 @@ namespace RegistryHandle
             try
             {
                 RegistryKey hkml = Registry.LocalMachine;  //节点：LOCAL_MACHINE
-                RegistryKey software1 = hkml.CreateSubKey(path); //注册表中创建子键
+                RegistryKey subkey = hkml.CreateSubKey(path); //注册表中创建子键
             }
             catch (Exception ex)
             {
@@ -35,7 +35,7 @@ namespace RegistryHandle
                     return;
 
                 RegistryKey hkml = Registry.LocalMachine;  //节点：LOCAL_MACHINE
-                RegistryKey software1 = hkml.CreateSubKey(path); //以可写方式打开子键,子键不存在时先创建
+                RegistryKey subkey = hkml.CreateSubKey(path); //以可写方式打开子键,子键不存在时先创建
 
                 RegistryValueKind kind = getValueKind(KindStr);
                 object data = value;
@@ -44,8 +44,8 @@ namespace RegistryHandle
                 else if (kind == RegistryValueKind.MultiString)
                     data = value.Split(' ');  //多字符串：逗号（已换成空格）分隔的各项
 
-                software1.SetValue(name, data, kind);
-                software1.Close();
+                subkey.SetValue(name, data, kind);
+                subkey.Close();
             }
             catch (Exception ex)
             {
@@ -64,21 +64,21 @@ namespace RegistryHandle
             try
             {
                 RegistryKey hkml = Registry.LocalMachine;  //节点：LOCAL_MACHINE
-                RegistryKey software1 = hkml.OpenSubKey(path);//以只读方式打开子键
+                RegistryKey subkey = hkml.OpenSubKey(path);//以只读方式打开子键
 
                 string[] subKeyNames;
-                subKeyNames = software1.GetSubKeyNames();
+                subKeyNames = subkey.GetSubKeyNames();
 
                 foreach (string subkeyname in subKeyNames)
                 {
                     if (subkeyname == findsubkey) //找到find键
                     {
-                        software1.Close();
+                        subkey.Close();
                         return true;
                     }
                 }
 
-                software1.Close();
+                subkey.Close();
                 return false;
             }
             catch (Exception ex)
@@ -100,29 +100,29 @@ namespace RegistryHandle
             try
             {
                 RegistryKey hkml = Registry.LocalMachine;  //节点：LOCAL_MACHINE
-                RegistryKey software1 = hkml.OpenSubKey(path);//以只读方式打开子键
-                if (software1 == null) //子键不存在，值也不存在
+                RegistryKey subkey = hkml.OpenSubKey(path);//以只读方式打开子键
+                if (subkey == null) //子键不存在，值也不存在
                     return false;
 
                 string[] valueNames;//一共有多少个
-                valueNames = software1.GetValueNames();
+                valueNames = subkey.GetValueNames();
 
                 foreach (string valueName in valueNames)
                 {
                     if (valueName == findName) //先找到这个键值名称
                     {
-                        object obj = software1.GetValue(valueName);//对应的值
+                        object obj = subkey.GetValue(valueName);//对应的值
                         string str = obj.ToString();
 
                         if (str == value) //再找到value值相等的路径
                         {
-                            software1.Close();
+                            subkey.Close();
                             return true;
                         }
                     }
                 }
 
-                software1.Close();
+                subkey.Close();
                 return false;
             }
             catch (Exception ex)
@@ -140,9 +140,9 @@ namespace RegistryHandle
         {
             try
             {
-                RegistryKey fileExts = Registry.LocalMachine;  //节点：LOCAL_MACHINE
-                fileExts.DeleteSubKey(path, true);
-                fileExts.Close();
+                RegistryKey hkml = Registry.LocalMachine;  //节点：LOCAL_MACHINE
+                hkml.DeleteSubKey(path, true);
+                hkml.Close();
             }
             catch (Exception ex)
             {
@@ -159,9 +159,9 @@ namespace RegistryHandle
             try
             {
                 RegistryKey hkml = Registry.LocalMachine;  //对象根节点：LOCAL_MACHINE
-                RegistryKey software1 = hkml.OpenSubKey(path, true); //以可写方式打开子键
-                software1.DeleteValue(name);
-                software1.Close();
+                RegistryKey subkey = hkml.OpenSubKey(path, true); //以可写方式打开子键
+                subkey.DeleteValue(name);
+                subkey.Close();
                 hkml.Close();
             }
             catch (Exception ex)
