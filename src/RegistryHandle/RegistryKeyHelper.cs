@@ -15,7 +15,7 @@ namespace RegistryHandle
             try
             {
                 RegistryKey hkml = Registry.LocalMachine;  //节点：LOCAL_MACHINE
-                RegistryKey subkey = hkml.CreateSubKey(path); //注册表中创建子键
+                hkml.CreateSubKey(path); //注册表中创建子键
             }
             catch (Exception ex)
             {
